@@ -12,7 +12,7 @@ public class RobotBehaviour : MonoBehaviour, ISwitch
     private readonly string turnLeft = "TurnToLeft";
     private readonly string turnRight = "TurnToRight";
     private readonly string reactLeft = "ReactLeft";
-    private readonly string reactRight = "ReactLeft";
+    private readonly string reactRight = "ReactRight";
     
     private Animator anim;
     private Transform tr;

@@ -1,0 +1,6 @@
+public interface IButton
+{
+    void OnDown();
+    void OnCancel();
+    void OnClick();
+}

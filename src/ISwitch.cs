@@ -1,0 +1,6 @@
+public interface ISwitch
+{
+    bool IsOnNow();
+    void On();
+    void Off();
+}

@@ -1,0 +1,9 @@
+public enum RoomType
+{
+    None,
+    Floor,
+    Lift,
+    PlaceForLift,
+    FloorAndPlaceForLift,
+    LiftNotStop
+}
