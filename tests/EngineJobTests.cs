@@ -30,9 +30,11 @@ public class EngineJobTests : Session
         Host.Pointer(Camera.main.WorldToScreenPoint(menu.position), true);
         Host.Run(0.2f);
         Assert.True(menu.localScale.x < 0.9f);
-        Host.Pointer(Camera.main.WorldToScreenPoint(menu.position), false);
+        Host.Pointer(Vector3.zero, false);
         Host.Run(1f);
         Assert.Equal(1f, menu.localScale.x);
+        Assert.True(GameMenu.Instance == null);
+        Do("click MenuButton", "wait 1");
         Assert.True(GameMenu.Instance != null);
         Assert.True(GameManager.Instance.BlurCamera.enabled);
         Assert.True(GameManager.Instance.BlurCamera.blurSize > 0.5f);

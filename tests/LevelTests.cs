@@ -218,17 +218,21 @@ public class LevelTests : Session
     [Fact]
     public void LeRightsAbilityTurnsEveryTrapOffWhileTheCooldownRuns()
     {
-        EnterLevel(map: Map("Fd F  F  Fk Fb F   Fg Fp F  F  F  F"), lead: "GirldButton");
+        EnterLevel(map: Map("Fd F  F  Fk F  F   Fg Fp Fb F  F  F"), lead: "GirldButton");
         Do("click LeRight", "swipe right", "wait 1");
         Assert.True(Find<BlockTrap>().IsActive);
         Do("click LeRight", "wait 0.1");
         Assert.False(Find<BlockTrap>().IsActive);
         Assert.False(Find<BeamTrap>().IsOnNow());
         Assert.Equal("10", Named("Cooldown").GetComponent<TextMesh>().text);
-        Do("wait 8");
+        Do("swipe right", "wait 7");
+        Assert.Equal(2, Girl.x);
+        Assert.True(LoosePopup.Instance == null);
+        Do("wait 2");
         Assert.Null(Named("Cooldown"));
         Assert.True(Find<BlockTrap>().IsActive);
         Assert.True(Find<BeamTrap>().IsOnNow());
+        Assert.True(LoosePopup.Instance != null);
     }
 
     [Fact]
