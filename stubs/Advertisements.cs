@@ -6,7 +6,7 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public enum DebugLevel { NONE, ERROR, WARNING, INFO, DEBUG }
+        public enum DebugLevel { NONE }
 
         public static bool isSupported { get { return true; } }
         public static bool allowPrecache;

@@ -85,7 +85,6 @@ namespace UnityEngine
     {
         internal static bool held, wasHeld;
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetMouseButton(int button) { return held; }
         public static bool GetMouseButtonDown(int button) { return held && !wasHeld; }
         public static bool GetMouseButtonUp(int button) { return !held && wasHeld; }
     }
