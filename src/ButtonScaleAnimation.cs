@@ -15,6 +15,7 @@ public class ButtonScaleAnimation : GuiButton
 	{
 		base.OnClick();
         animationState = 2;
+        t = 0;
         currentScale = scaleValue;
 	}
     

@@ -63,7 +63,7 @@ public class HUDScren : MonoBehaviour
         Color color = Color.black;
         color.a = 0;
         Color to = color;
-        to.a = 255f;
+        to.a = 1f;
         Fade.FadeTo(McLeftAbilityEffectGO, to, color, 1.5f);
     }
 

@@ -102,7 +102,7 @@ public class RobotBehaviour : MonoBehaviour, ISwitch
         PlayerBehaviour player1 = GameManager.Instance.Detective;
         PlayerBehaviour player2 = GameManager.Instance.Girl;
         if ((player1.y != y ||player1.MyRoom!=MyRoom)&&(player2.y != y||player2.MyRoom!=MyRoom)) return;
-        PlayerBehaviour player = player1.MyRoom == MyRoom ? player1 : player2;
+        PlayerBehaviour player = player1.MyRoom == MyRoom && player1.y == y ? player1 : player2;
         if (IsLeft && player.x > x ) return;
         if (!IsLeft && player.x < x ) return;
         int sign=1;
@@ -155,6 +155,7 @@ public class RobotBehaviour : MonoBehaviour, ISwitch
     public void PermoDeath()
     {
         _isDead = true;
+        iTween.Stop(tr.gameObject);
         Fade.FadeTo(tr.gameObject,From,To);
     }
     #endregion

@@ -149,6 +149,7 @@ public class ScorePopup : MonoBehaviour
             ScoreText.text = i.ToString();
             yield return new WaitForEndOfFrame();
         }
+        ScoreText.text = score.ToString();
     }
 
     private void OnLevelSelect()

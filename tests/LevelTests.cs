@@ -34,11 +34,12 @@ public class LevelTests : Session
     [Fact]
     public void FallsEndOnTheLiftAndLiftsStopAtTheNextStop()
     {
-        EnterLevel(map: Map("F  F  F  Fd P  F   F  F  F  F  F  Fg", ".  .  .  .  N  .   .  .  .  .  .  .",
-            ".  .  .  .  P  .   .  .  .  .  .  .", ".  .  .  .  Lc .   .  .  .  .  .  .", ".  .  .  .  B  .   .  .  .  .  .  ."));
+        EnterLevel(map: Map("F  F  F  Fd P  F   F  F  F  F  N  Fg", ".  .  .  .  N  .   .  .  .  .  N  .",
+            ".  .  .  .  P  .   .  .  .  .  N  .", ".  .  .  .  Lc .   .  .  .  .  N  .", ".  .  .  .  B  .   .  .  .  .  N  ."));
         Do("swipe right", "wait 2");
         Assert.Equal(3, Detective.y);
         Assert.Equal(4, Girl.x);
+        Assert.Equal(4, Girl.y);
         Do("swipe up", "wait 2");
         Assert.Equal(1, Detective.y);
         Do("swipe down", "wait 2");
@@ -102,6 +103,15 @@ public class LevelTests : Session
     }
 
     [Fact]
+    public void ARobotCatchesTheHeroOnItsFloorWhenBothHeroesShareItsRoom()
+    {
+        EnterLevel(map: Map("F< F  F  Fg F  F   .  .  .  .  .  .", "F  F  Fd F  F  F   .  .  .  .  .  ."));
+        Do("wait 0.6");
+        Assert.Equal(Girl.Catched, Girl.GetComponent<Animator>().playing?.name);
+        Assert.Null(Detective.GetComponent<Animator>().playing);
+    }
+
+    [Fact]
     public void BothHeroesAtTheExitWinAndTheScoreIsSaved()
     {
         EnterLevel(map: Map(WinRow));
@@ -115,6 +125,7 @@ public class LevelTests : Session
         Assert.Equal(5400, PlayerPrefs.GetInt("TotalScore2"));
         Assert.Equal(1, PlayerPrefs.GetInt("FootSteps2"));
         Assert.Equal(1, PlayerPrefs.GetInt("Level3"));
+        Assert.Equal("5400", score.ScoreText.text);
         Do("click NextLevel", "wait 1");
         Assert.Equal(3, Application.loadedLevel);
     }
