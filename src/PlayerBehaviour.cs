@@ -357,7 +357,7 @@ public class PlayerBehaviour: MonoBehaviour
     private int FindFallPoint(int newY)
     {
         if (newY > MyRoom.RoomCells.Length - 1 || MyRoom.RoomCells[newY].FloorCell[x].TypeCell == RoomType.None || MyRoom.RoomCells[newY].FloorCell[x].TypeCell == RoomType.Lift || MyRoom.RoomCells[newY].FloorCell[x].TypeCell == RoomType.FloorAndPlaceForLift)
-            return Mathf.Min(newY, MyRoom.RoomCells.Length - 1);
+            return Mathf.Clamp(newY, 0, MyRoom.RoomCells.Length - 1);
         return FindFallPoint(newY + 1);
     }
 

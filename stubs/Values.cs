@@ -62,6 +62,5 @@ namespace UnityEngine
     {
         public static int Clamp(int value, int min, int max) { return Math.Max(min, Math.Min(max, value)); }
         public static float Abs(float value) { return Math.Abs(value); }
-        public static int Min(int a, int b) { return Math.Min(a, b); }
     }
 }
