@@ -5,12 +5,12 @@ public class CharacterChoosePopup : MonoBehaviour
     public GuiButton DetectiveButton;
     public GuiButton GirldButton;
 
-    private static CharacterChoosePopup instanse;
-    public static CharacterChoosePopup Instanse { get { return instanse; } }
+    private static CharacterChoosePopup instance;
+    public static CharacterChoosePopup Instance { get { return instance; } }
 
     void Start()
     {
-        instanse = this;
+        instance = this;
         InputSystem.Instance.CanInput = false;
         DetectiveButton.OnClickAction += OnDetectiveClick;
         GirldButton.OnClickAction += OnGirlClick;
@@ -18,7 +18,7 @@ public class CharacterChoosePopup : MonoBehaviour
     void DestroyThis()
     {
 
-        instanse = null;
+        instance = null;
         Destroy(gameObject);
 
     }

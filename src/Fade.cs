@@ -13,7 +13,7 @@ public static class Fade
 		iTween.ColorTo(go, iTween.Hash("color", to, "time", time));
 	}
 	
-	public static void PuchScale(this GameObject go)
+	public static void PunchScale(this GameObject go)
 	{
 		var scal = new Vector3(1.1f,1.1f,1.1f);
 		iTween.PunchScale(go, scal, 1f);

@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
 	
 	#region == Singleton ==	
 	
-	[HideInInspector] public int StartPicked;
+	[HideInInspector] public int StarsPicked;
 	[HideInInspector] public int AllStarCount;
 
 	private static GameManager instance;
@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-	    StartPicked = 0;
+	    StarsPicked = 0;
     	if(AudioManager.Instance != null)
     	AudioManager.Instance.InitSound();	
     }
@@ -98,8 +98,8 @@ public class GameManager : MonoBehaviour
 		
 		SetBlurOn();
 
-        if(HZAdsManager.Instace != null)
-        HZAdsManager.Instace.ShowAds();
+        if(HZAdsManager.Instance != null)
+        HZAdsManager.Instance.ShowAds();
 
 		LoosePopup.Create();
 	}
@@ -136,11 +136,11 @@ public class GameManager : MonoBehaviour
 			int newStarCount = 0;
 			// All stars picked gives 3, more than half gives 2, otherwise 1. For example, 3 of 5
 			// is 0.6 and gives 2. With zero stars on the level, 0 equals 0 and gives 3.
-			if (StartPicked == AllStarCount)
+			if (StarsPicked == AllStarCount)
             {
 				newStarCount = 3;				
 			}
-			else if (Instance.StartPicked/(float)Instance.AllStarCount > 0.5f)
+			else if (Instance.StarsPicked/(float)Instance.AllStarCount > 0.5f)
 			{
 				newStarCount = 2;
 			}

@@ -57,9 +57,9 @@ public class GameMenu : MonoBehaviour
             
             OnSettingsClick();
             
-            var gmenuPozition = transform.position;
-            gmenuPozition.y -= 0.3f;
-            transform.position = gmenuPozition;
+            var gmenuPosition = transform.position;
+            gmenuPosition.y -= 0.3f;
+            transform.position = gmenuPosition;
         }
     }
 

@@ -75,7 +75,7 @@ public class HUDScren : MonoBehaviour
     void Start()
     {
         ReplayButton.OnClickAction += OnReplayButton;
-        MenuButton.OnClickAction += OnMenuNutton;
+        MenuButton.OnClickAction += OnMenuButton;
         InputSystem.MoveAction += FootScoreIncrement;
 
         instance = this;
@@ -96,7 +96,7 @@ public class HUDScren : MonoBehaviour
     void OnDestroy()
     {
         ReplayButton.OnClickAction -= OnReplayButton;
-        MenuButton.OnClickAction -= OnMenuNutton;
+        MenuButton.OnClickAction -= OnMenuButton;
         InputSystem.MoveAction -= FootScoreIncrement;
     }
 
@@ -105,7 +105,7 @@ public class HUDScren : MonoBehaviour
         Application.LoadLevel(Application.loadedLevel);
     }
 
-    private void OnMenuNutton()
+    private void OnMenuButton()
     {
         GameMenu.Create();
         StartCoroutine(WaitAndHide(0, true));

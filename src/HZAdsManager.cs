@@ -7,7 +7,7 @@ public class HZAdsManager : MonoBehaviour
     private static HZAdsManager _instance;
     private int _adsCount;
 
-    public static HZAdsManager Instace
+    public static HZAdsManager Instance
     {
         get { return _instance; }
     }
@@ -21,7 +21,7 @@ public class HZAdsManager : MonoBehaviour
          if (Advertisement.isSupported)
          {
              // The instance is set only on supported platforms, so callers must null-check
-             // Instace.
+             // Instance.
              _instance = this;
              Advertisement.allowPrecache = true;
              Advertisement.Initialize(AndroidKey, false);

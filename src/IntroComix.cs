@@ -85,7 +85,7 @@ public class IntroComix : MonoBehaviour
     {
         yield return new WaitForSeconds(DragTimer);
 
-        Fade.PuchScale(NextButton.ScaleObject);
+        Fade.PunchScale(NextButton.ScaleObject);
         StartCoroutine(DragNextButton());
     }
 

@@ -46,7 +46,7 @@ public class PlayerBehaviour: MonoBehaviour
     {
         tr = transform;
         boundsH = PlayerSprite.GetComponent<SpriteRenderer>().bounds.size.x / 2f;
-        InputSystem.MoveAction += MoveActionRecieve;
+        InputSystem.MoveAction += MoveActionReceive;
         anim = GetComponent<Animator>();
         if (PositiveDirection > 0)
             GameManager.Instance.Detective = this;
@@ -57,7 +57,7 @@ public class PlayerBehaviour: MonoBehaviour
     
     void OnDestroy()
     {
-        InputSystem.MoveAction -= MoveActionRecieve;
+        InputSystem.MoveAction -= MoveActionReceive;
     }
 
     private void SetShadowPos()
@@ -75,7 +75,7 @@ public class PlayerBehaviour: MonoBehaviour
     private Transform lift=null; 
     private bool isFall=false;
     
-    void MoveActionRecieve(MoveType mType)
+    void MoveActionReceive(MoveType mType)
     {
         if (onLift||isFall) return;
         if (!canMove)
@@ -322,7 +322,7 @@ public class PlayerBehaviour: MonoBehaviour
                 star.Collect();
                 cell.Star = null;
                 SoundManager.Instance.BonusSound();
-                GameManager.Instance.StartPicked++;
+                GameManager.Instance.StarsPicked++;
             }
             else
             {
@@ -361,10 +361,10 @@ public class PlayerBehaviour: MonoBehaviour
         return FindFallPoint(newY + 1);
     }
 
-    void UpdateFallPosition(float newYPossition)
+    void UpdateFallPosition(float newYPosition)
     {
         Vector3 pos = tr.position;
-        pos.y = newYPossition;
+        pos.y = newYPosition;
         tr.position = pos;
     }
 

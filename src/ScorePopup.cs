@@ -57,7 +57,7 @@ public class ScorePopup : MonoBehaviour
     {
         if (ScoreText.gameObject != null)
         {
-            _finalScore = _winScore + GameManager.Instance.StartPicked * 1700;
+            _finalScore = _winScore + GameManager.Instance.StarsPicked * 1700;
             StartCoroutine(ScoreCounter(_finalScore));
         }
 
@@ -77,11 +77,11 @@ public class ScorePopup : MonoBehaviour
         }
 
         int stars = 0;
-        if (GameManager.Instance.StartPicked == GameManager.Instance.AllStarCount)
+        if (GameManager.Instance.StarsPicked == GameManager.Instance.AllStarCount)
         {
             stars = 3;
         }
-        else if (GameManager.Instance.StartPicked/(float)GameManager.Instance.AllStarCount > 0.5f)
+        else if (GameManager.Instance.StarsPicked/(float)GameManager.Instance.AllStarCount > 0.5f)
         {
             stars = 2;
         }
@@ -112,8 +112,8 @@ public class ScorePopup : MonoBehaviour
             }
         }
 
-        var winPrefsSting = PlayerPrefs.GetString("Win" + Application.loadedLevel);
-        var oldStars = string.IsNullOrEmpty(winPrefsSting) ? 0 : (int)char.GetNumericValue(winPrefsSting[winPrefsSting.Length-1]);
+        var winPrefsString = PlayerPrefs.GetString("Win" + Application.loadedLevel);
+        var oldStars = string.IsNullOrEmpty(winPrefsString) ? 0 : (int)char.GetNumericValue(winPrefsString[winPrefsString.Length-1]);
 
         if (oldStars < stars)
         {
@@ -123,7 +123,7 @@ public class ScorePopup : MonoBehaviour
 
         if (StarScoreText != null)
         {
-            StarScoreText.text = GameManager.Instance.StartPicked.ToString(CultureInfo.CurrentCulture);
+            StarScoreText.text = GameManager.Instance.StarsPicked.ToString(CultureInfo.CurrentCulture);
         }
 
         if (FootScoreText != null)

@@ -64,7 +64,7 @@ public class EngineJobTests : Session
     {
         var go = SocialButtons.Instance.CreditsButton.gameObject;
         go.FadeTo(Color.white, Color.black, 0.5f);
-        go.PuchScale();
+        go.PunchScale();
         var renderer = go.GetComponent<SpriteRenderer>();
         SocialButtons.Instance.StartCoroutine(renderer.ClipThisRenderer(1f));
         Do("wait 2");

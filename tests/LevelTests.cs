@@ -16,7 +16,7 @@ public class LevelTests : Session
         Assert.True(HUDScren.Instance.LeRight.gameObject.activeSelf);
         Assert.False(HUDScren.Instance.McLeft.gameObject.activeSelf);
         Assert.True(InputSystem.Instance.CanInput);
-        Assert.True(CharacterChoosePopup.Instanse == null);
+        Assert.True(CharacterChoosePopup.Instance == null);
         Do("wait 1.5");
         Assert.False(GameManager.Instance.BlurCamera.enabled);
     }
@@ -55,7 +55,7 @@ public class LevelTests : Session
         EnterLevel();
         Do("swipe right", "wait 1.5", "swipe right", "wait 1.5");
         Assert.Equal(2, GameManager.Instance.AllStarCount);
-        Assert.Equal(1, GameManager.Instance.StartPicked);
+        Assert.Equal(1, GameManager.Instance.StarsPicked);
         Assert.Single(Object.FindObjectsOfType<Star>());
         Assert.True(Find<GameButton>().IsOn);
         Assert.False(Find<BeamTrap>().IsOnNow());
