@@ -31,9 +31,8 @@ public class ButtonScaleAnimation : GuiButton
             case 1:
                 currentScale = ElasticEaseOut(t, 1, -(1 - scaleValue), animationTime / 2);
                 if (t < (animationTime / 2)) {
-                    Vector3 tempScale = Vector3.one * currentScale;
                     if (ScaleObject) {
-                        ScaleObject.transform.localScale = tempScale;
+                        ScaleObject.transform.localScale = Vector3.one * currentScale;
                     }
                     t += Time.fixedDeltaTime;
                 }
@@ -42,9 +41,8 @@ public class ButtonScaleAnimation : GuiButton
              case 2:
                     currentScale = ElasticEaseOut(t, scaleValue, 1 - scaleValue, animationTime / 2);
                     if (t < (animationTime / 2)) {
-                        Vector3 tempScale = Vector3.one * currentScale;
                         if (ScaleObject) {
-                            ScaleObject.transform.localScale = tempScale;
+                            ScaleObject.transform.localScale = Vector3.one * currentScale;
                         }
                         t += Time.fixedDeltaTime;
                     }

@@ -15,8 +15,7 @@ public static class Fade
 	
 	public static void PunchScale(this GameObject go)
 	{
-		var scal = new Vector3(1.1f,1.1f,1.1f);
-		iTween.PunchScale(go, scal, 1f);
+		iTween.PunchScale(go, new Vector3(1.1f,1.1f,1.1f), 1f);
 	}
 
     public static IEnumerator ClipThisRenderer(this SpriteRenderer sr, float time)

@@ -250,15 +250,13 @@ public class PlayerBehaviour: MonoBehaviour
                
                float from = tr.position.y; 
                float to = 3.33f - y * roomH - roomH/2f+currentCell.Root.localScale.y/2f+0.1045f;
-               int f = Animator.StringToHash(FallStart);
-               anim.Play(f);
+               anim.Play(Animator.StringToHash(FallStart));
                iTween.ValueTo(gameObject, iTween.Hash("name", stopName, "from", from, "to", to, "time", FallTime, "easetype", FallEaseType, "onupdate", "UpdateFallPosition", "oncomplete", "FallComplete"));
                
             }
            else
            {
-               Room.Cell cell;
-               cell = MyRoom.RoomCells[y].FloorCell[x];
+               Room.Cell cell = MyRoom.RoomCells[y].FloorCell[x];
                Vector3 pos = cell.Root.transform.position;
                pos.x -= boundsH;
                pos.y += 0.1f;
@@ -299,8 +297,7 @@ public class PlayerBehaviour: MonoBehaviour
     public void WasCatched()
     {
         SoundManager.Instance.LooseSound();
-        int f = Animator.StringToHash(Catched);
-        anim.Play(f);
+        anim.Play(Animator.StringToHash(Catched));
         canMove = false;
         ActionList.Clear();
     }
@@ -370,10 +367,8 @@ public class PlayerBehaviour: MonoBehaviour
 
     void FallComplete()
     {
-        int f = Animator.StringToHash(FallEnd);
-        anim.Play(f);
-        Vector3 pos;
-        pos=MyRoom.RoomCells[y].FloorCell[x].Root.transform.position;
+        anim.Play(Animator.StringToHash(FallEnd));
+        Vector3 pos = MyRoom.RoomCells[y].FloorCell[x].Root.transform.position;
         pos.x -= boundsH;
         pos.y+=0.1f;
         tr.position = pos;
@@ -384,8 +379,7 @@ public class PlayerBehaviour: MonoBehaviour
     void OnFallEnd()
     {
         ActionList.Clear();
-        Vector3 pos;
-        pos = MyRoom.RoomCells[y].FloorCell[x].Root.transform.position;
+        Vector3 pos = MyRoom.RoomCells[y].FloorCell[x].Root.transform.position;
         pos.x -= boundsH;
         pos.y += 0.1f;
         tr.position = pos;
@@ -407,8 +401,7 @@ public class PlayerBehaviour: MonoBehaviour
         tr.position = pos;
         PlayerSprite.localPosition = Vector3.zero;
 
-        int wAnd = Animator.StringToHash(WinAnim);
-        anim.Play(wAnd);
+        anim.Play(Animator.StringToHash(WinAnim));
         canMove = false;
         ActionList.Clear();
     }

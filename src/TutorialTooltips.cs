@@ -1,7 +1,5 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using System.Collections;
 
 public class TutorialTooltips : MonoBehaviour 
 {
@@ -28,10 +26,10 @@ public class TutorialTooltips : MonoBehaviour
     {
         gameObject.SetActive(true);
         // Each child is reset to To, then faded to From over 2 seconds.
-        foreach (var c in transform)
+        foreach (Transform c in transform)
         {
-            (c as Transform).renderer.material.color = To;
-			(c as Transform).gameObject.FadeTo(To,From, 2f);
+            c.renderer.material.color = To;
+			c.gameObject.FadeTo(To,From, 2f);
         }
         
 		// After TimeToDie seconds the tooltip dissolves itself. The wait stops if the object is
