@@ -27,11 +27,11 @@ public class ComicsPopup : MonoBehaviour
     {
         if (Instance != null)
             return;
-        ComicsPopup go = Instantiate(GameManager.Instance.Comix) as ComicsPopup;
-        if (go == null)
+        ComicsPopup window = Instantiate(GameManager.Instance.Comix) as ComicsPopup;
+        if (window == null)
             return;
-        _instance = go;
-        go.Init();
+        _instance = window;
+        window.Init();
     }
     public void Init()
     {
